@@ -11,6 +11,7 @@ using pelnovel;
 
 using Tekla.Structures.Model.UI;
 using Polygon = Tekla.Structures.Model.Polygon;
+using Model = Tekla.Structures.Model.Model;
 
 using ClipperLib;
 

@@ -189,5 +189,101 @@ namespace PribeVik
 		}
 
 		#endregion
+
+		private System.ComponentModel.IContainer components = null;
+		private StructuresExtender structuresExtender;
+		private ComboBox modeSelector;
+		private TextBox innerTextBox;
+		private CheckBox innerCheckBox;
+		private ComboBox outerComboBox;
+		private CheckBox outerCheckBox;
+		private GroupBox optionsGroup;
+		private ComboBox subComboBox;
+		private CheckBox subCheckBox;
+		private TextBox labelTextBox;
+		private TextBox markTextBox;
+		private ComboBox secondModeComboBox;
+		private ComboBox extraComboBox;
+		private CheckBox extraCheckBox;
+		private TextBox titleTextBox;
+		private Button okButton;
+		private Button cancelButton;
+
+		private void InitializeComponent()
+		{
+			this.components = new System.ComponentModel.Container();
+			this.structuresExtender = new StructuresExtender();
+			this.SuspendLayout();
+			this.modeSelector = this.Bind(new ComboBox(), "typeResult", "Pieces", "Pieces and outline", "Outline only");
+			this.innerTextBox = this.Bind(new TextBox(), "distanceOne");
+			this.innerCheckBox = this.Bind(new CheckBox(), "distanceOne");
+			this.outerComboBox = this.Bind(new ComboBox(), "bigAttach", "None", "Weld");
+			this.outerCheckBox = this.Bind(new CheckBox(), "bigAttach");
+			this.subComboBox = this.Bind(new ComboBox(), "unliCreate", "No", "Yes");
+			this.subCheckBox = this.Bind(new CheckBox(), "unliCreate");
+			this.labelTextBox = this.Bind(new TextBox(), "unliProfile");
+			this.markTextBox = this.Bind(new TextBox(), "unliMaterial");
+			this.secondModeComboBox = this.Bind(new ComboBox(), "levCreate", "No", "Yes");
+			this.extraComboBox = this.Bind(new ComboBox(), "levAttach", "None", "Weld", "Assembly");
+			this.extraCheckBox = this.Bind(new CheckBox(), "levAttach");
+			this.titleTextBox = this.Bind(new TextBox(), "levMaterial");
+			this.optionsGroup = new GroupBox { Text = "Seam beams", Location = new Point(6, 90), Size = new Size(338, 112) };
+			this.okButton = new Button { Text = "OK", Location = new Point(176, 300) };
+			this.cancelButton = new Button { Text = "Cancel", Location = new Point(262, 300) };
+			this.Row(this, 10, "Result", this.modeSelector, null);
+			this.Row(this, 38, "Distance", this.innerTextBox, this.innerCheckBox);
+			this.Row(this, 66, "Attachment", this.outerComboBox, this.outerCheckBox);
+			this.Row(this.optionsGroup, 20, "Create", this.subComboBox, this.subCheckBox);
+			this.Row(this.optionsGroup, 48, "Profile", this.labelTextBox, null);
+			this.Row(this.optionsGroup, 76, "Material", this.markTextBox, null);
+			this.Row(this, 210, "Level marks", this.secondModeComboBox, null);
+			this.Row(this, 238, "Level attachment", this.extraComboBox, this.extraCheckBox);
+			this.Row(this, 266, "Level material", this.titleTextBox, null);
+			this.Controls.AddRange(new Control[] { this.optionsGroup, this.okButton, this.cancelButton });
+			this.modeSelector.SelectedIndexChanged += this.ModeChanged;
+			this.subComboBox.SelectedIndexChanged += this.SubOptionChanged;
+			this.secondModeComboBox.SelectedIndexChanged += this.SecondModeChanged;
+			this.markTextBox.DoubleClick += this.MarkTextChanged;
+			this.labelTextBox.DoubleClick += this.LabelTextChanged;
+			this.titleTextBox.DoubleClick += this.TitleTextChanged;
+			this.okButton.Click += (sender, e) => { this.Apply(); this.Close(); };
+			this.cancelButton.Click += (sender, e) => this.Close();
+			this.AcceptButton = this.okButton;
+			this.CancelButton = this.cancelButton;
+			this.ClientSize = new Size(350, 334);
+			this.Text = "PribeVik";
+			this.ModeChanged(this, EventArgs.Empty);
+			this.SecondModeChanged(this, EventArgs.Empty);
+			this.ResumeLayout(false);
+		}
+
+		// Binds the control to the attribute; a combo box gets its items, the first one selected.
+		private T Bind<T>(T control, string attribute, params string[] items) where T : Control
+		{
+			this.structuresExtender.SetAttributeName(control, attribute);
+			if (control is ComboBox combo)
+			{
+				combo.DropDownStyle = ComboBoxStyle.DropDownList;
+				combo.Items.AddRange(items);
+				combo.SelectedIndex = 0;
+			}
+			return control;
+		}
+
+		// A caption, then the field's switch, then the field.
+		private void Row(Control parent, int y, string caption, Control field, CheckBox check)
+		{
+			parent.Controls.Add(new Label { Text = caption, Location = new Point(10, y + 3), AutoSize = true });
+			if (check != null)
+			{
+				check.Checked = true;
+				check.Location = new Point(130, y + 3);
+				check.Size = new Size(16, 16);
+				parent.Controls.Add(check);
+			}
+			field.Location = new Point(150, y);
+			field.Width = 180;
+			parent.Controls.Add(field);
+		}
 	}
 }

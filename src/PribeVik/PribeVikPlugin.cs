@@ -153,9 +153,9 @@ namespace PribeVik
 			try
 			{
 				ModelObjectSelector modelObjectSelector = parameters.Model.GetModelObjectSelector();
-				ModelObjectEnumerator enumerator = modelObjectSelector.GetFilteredObjectsWithType(ModelObject.ModelObjectEnum.CONTOURPLATE, parameters.NeighbourFilter.civ);
+				ModelObjectEnumerator enumerator = modelObjectSelector.GetFilteredObjectsWithType(ModelObject.ModelObjectEnum.CONTOURPLATE, parameters.NeighbourFilter.FilterText);
 				AddPartsWithHoles(enumerator, ref collectedparts_with_holes);
-				enumerator = modelObjectSelector.GetFilteredObjectsWithType(ModelObject.ModelObjectEnum.BEAM, parameters.NeighbourFilter.civ);
+				enumerator = modelObjectSelector.GetFilteredObjectsWithType(ModelObject.ModelObjectEnum.BEAM, parameters.NeighbourFilter.FilterText);
 				AddPartsWithHoles(enumerator, ref collectedparts_with_holes);
 			}
 			catch
@@ -173,7 +173,7 @@ namespace PribeVik
 					{
 						continue;
 					}
-					if (parameters.NeighbourFilter.arb(modelObjectEnumerator_parts.Current as Part) && !collectedparts_with_holes.ContainsKey(modelObjectEnumerator_parts.Current.Identifier.ID))
+					if (parameters.NeighbourFilter.Matches(modelObjectEnumerator_parts.Current as Part) && !collectedparts_with_holes.ContainsKey(modelObjectEnumerator_parts.Current.Identifier.ID))
 					{
 						collectedparts_with_holes.Add(modelObjectEnumerator_parts.Current.Identifier.ID, modelObjectEnumerator_parts.Current as Part);
 					}

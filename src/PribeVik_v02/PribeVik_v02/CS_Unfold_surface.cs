@@ -11,6 +11,7 @@ using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
 using Tekla.Structures.Model.Operations;
 using Tekla.Structures.Plugins;
+using Model = Tekla.Structures.Model.Model;
 
 internal class UnfoldParameters
 {
@@ -809,17 +810,17 @@ internal class UnfoldParameters
         }
     }
 
-    public enum AttachType { None = 0, First = 1, Second = 2 }
+    public enum AttachType { None = 0, First = 1, Second = 2, Weld = First, Assembly = Second }
 
     public enum BigCutMode2 { None = 0, Trim = 1, Split = 2, Remove = 3 }
 
     public enum RectangleCalculationMode { Off = 0, ByLength = 1, ByWidth = 2, ByBoth = 3 }
 
-    public enum NeighbourProfilesMode2 { None = 0, First = 1, Both = 2 }
+    public enum NeighbourProfilesMode2 { None = 0, First = 1, Both = 2, Separate = First, MatchPosition = Both }
 
     public enum LevelReferenceMode { Top = 0, Bottom = 1, Middle = 2, Unset = 3 }
 
-    public enum ResultType2 { None = 0, Single = 1, Double = 2 }
+    public enum ResultType2 { None = 0, Single = 1, Double = 2, OutlineOnly = Single }
 
     public enum UnfoldOrderMode { Default = 0, First = 1, Second = 2 }
 }

@@ -11,6 +11,11 @@ namespace PribeVik
 {
 	public partial class PribeVikForm : PluginFormBase
 	{
+		public PribeVikForm()
+		{
+			this.InitializeComponent();
+		}
+
 		private void ModeChanged(object a, EventArgs b)
 		{
 			bool c = this.modeSelector.SelectedIndex == 2;
@@ -65,6 +70,17 @@ namespace PribeVik
 				this.components.Dispose();
 			}
 			base.Dispose(disposing);
+		}
+
+		private void abb(Control.ControlCollection controls, bool enabled, Control[] except)
+		{
+			foreach (Control control in controls)
+			{
+				if (Array.IndexOf(except, control) < 0)
+				{
+					control.Enabled = enabled;
+				}
+			}
 		}
 	}
 }
