@@ -384,7 +384,8 @@ namespace Tekla.Structures.Model
 
         public Solid GetSolid() => GetSolid(Solid.SolidCreationTypeEnum.NORMAL);
 
-        // The plate's prism: its surface offset along the normal of its coordinate system, placed by Position.
+        // The plate's prism: its surface offset along the normal of its coordinate system, placed by Position
+        // (the depth offset moves it further to its depth side: + for FRONT and MIDDLE, - for BEHIND).
         public Solid GetSolid(Solid.SolidCreationTypeEnum type)
         {
             double t = Thickness();
@@ -392,7 +393,7 @@ namespace Tekla.Structures.Model
             {
                 return new Solid();
             }
-            double bottom = Position.DepthOffset + (Position.Depth == Position.DepthEnum.FRONT ? 0 : Position.Depth == Position.DepthEnum.BEHIND ? -t : -t / 2);
+            double bottom = Position.Depth == Position.DepthEnum.FRONT ? Position.DepthOffset : Position.Depth == Position.DepthEnum.BEHIND ? -t - Position.DepthOffset : Position.DepthOffset - t / 2;
             return new Solid(Surface(), GetCoordinateSystem().Axes()[2], bottom, bottom + t);
         }
 

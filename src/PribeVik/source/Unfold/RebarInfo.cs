@@ -104,8 +104,8 @@ namespace pelnovel
             if (lengthsType == SummaryType.RealTeklaLength)
             {
                 ForEach(s => s.Length += diameter);
-                First().Length -= diameter / 2;
-                Last().Length -= diameter / 2;
+                this.First().Length -= diameter / 2;
+                this.Last().Length -= diameter / 2;
             }
 
             ForEach(s => s.Round(1));
