@@ -179,23 +179,20 @@ public class UnfoldTests
     }
 
     [Fact]
-    public void Unfold_KeepsTheCornerChamfersOnThePieceAndTheOutline()
+    public void Unfold_KeepsEachCornerChamferOnItsPieceAndTheWholeCornersOnTheOutline()
     {
         Model.OpenEmptyModel();
         ContourPlate source = new ContourPlate { Name = "P" };
         source.Profile.ProfileString = "PL10";
-        source.Contour.ContourPoints.AddRange(new[] { new ContourPoint(new Point(0, 0, 0), null), new ContourPoint(new Point(1000, 0, 0), new Chamfer(20, 20, Chamfer.ChamferTypeEnum.CHAMFER_LINE)),
-            new ContourPoint(new Point(1000, 500, 0), null), new ContourPoint(new Point(0, 500, 0), null) });
+        source.Contour.ContourPoints.AddRange(new[] { new ContourPoint(new Point(0, 0, 0), new Chamfer(10, 10, Chamfer.ChamferTypeEnum.CHAMFER_LINE)),
+            new ContourPoint(new Point(1000, 0, 0), new Chamfer(20, 20, Chamfer.ChamferTypeEnum.CHAMFER_LINE)), new ContourPoint(new Point(1000, 1000, 400), null), new ContourPoint(new Point(0, 1000, 0), null) });
         source.Insert();
 
         List<ContourPlate> plates = Host.Unfold(source, "typeResult", 1).OfType<ContourPlate>().ToList();
 
-        Assert.Equal(2, plates.Count);
-        foreach (ContourPlate plate in plates)
-        {
-            ContourPoint corner = plate.Contour.ContourPoints.Cast<ContourPoint>().Single(p => p.Chamfer.Type == Chamfer.ChamferTypeEnum.CHAMFER_LINE);
-            Assert.Equal("(6000,0,0)", Host.Text(new[] { corner }));
-            Assert.Equal(20, corner.Chamfer.X);
-        }
+        Assert.Equal(3, plates.Count);
+        List<ContourPoint> corners = plates.SelectMany(p => p.Contour.ContourPoints.Cast<ContourPoint>()).Where(c => c.Chamfer.Type == Chamfer.ChamferTypeEnum.CHAMFER_LINE).ToList();
+        Assert.Equal("(6000,0,0) (5000,0,0) (6000,0,0)", Host.Text(corners));
+        Assert.Equal(new[] { 20.0, 10, 20 }, corners.Select(c => c.Chamfer.X));
     }
 }

@@ -16,24 +16,15 @@ class ContourData
     /// <summary>
     /// The chamfers of a merged contour: each point keeps the chamfer it had in one of the two contours
     /// </summary>
-    public static IEnumerable<Chamfer> mt(List<IntPoint> newContour, ContourData a, ContourData b)
+    public static List<Chamfer> mt(List<IntPoint> newContour, ContourData a, ContourData b)
     {
+        List<Chamfer> chamfers = new List<Chamfer>();
         foreach (IntPoint point in newContour)
         {
             int i = a.ceq.IndexOf(point);
             int j = b.ceq.IndexOf(point);
-            if (i >= 0 && i < a.ceo.Count)
-            {
-                yield return a.ceo[i];
-            }
-            else if (j >= 0 && j < b.ceo.Count)
-            {
-                yield return b.ceo[j];
-            }
-            else
-            {
-                yield return new Chamfer();
-            }
+            chamfers.Add(i >= 0 ? a.ceo[i] : j >= 0 ? b.ceo[j] : new Chamfer());
         }
+        return chamfers;
     }
 }

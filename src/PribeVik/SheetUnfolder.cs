@@ -10,8 +10,6 @@ using Tekla.Structures.Model;
 
 using pelnovel;
 
-using ClipperLib;
-
 using PribeVik;
 
 /// <summary>
@@ -24,7 +22,6 @@ internal class SheetUnfolder
     private readonly Part part;
     private readonly UnfoldParameters parameters;
     private readonly Dictionary<int, Part> neighbours;
-    private readonly bool isChild;
 
     // Shared by every node of one unfolding, owned by the root
     private List<SheetUnfolder> nodes;
@@ -56,7 +53,6 @@ internal class SheetUnfolder
         this.part = part;
         this.parameters = parameters;
         this.neighbours = neighbours;
-        this.isChild = isChild;
         number = NodeCounter++;
     }
 
@@ -325,10 +321,6 @@ internal class SheetUnfolder
     /// </summary>
     public void CollectOutlines(bool ultimate)
     {
-        if (parameters.ResultType == UnfoldParameters.ResultType2.None)
-        {
-            return;
-        }
         SetPlane setPlane = new SetPlane(parameters.Model);
         Point reference = parameters.ReferencePoint;
         setPlane.Begin(new Point(reference.X, reference.Y, reference.Z + parameters.Distance), new Vector(1, 0, 0), new Vector(0, 1, 0));
@@ -337,11 +329,8 @@ internal class SheetUnfolder
         {
             node.plate.Select();
             ContourData data = new ContourData();
-            foreach (ContourPoint point in node.plate.Contour.ContourPoints)
-            {
-                data.ceq.Add(point.ToIntPoint());
-                data.ceo.Add(point.Chamfer);
-            }
+            data.ceq.AddRange(node.plate.Contour.ContourPoints.Cast<Point>().Select(p => p.ToIntPoint()));
+            data.ceo.AddRange(node.Indices().Select(i => chamfers[i]));
             pending.Add(data);
         }
         ContourData merged = pending[0];
