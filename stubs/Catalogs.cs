@@ -41,20 +41,10 @@ namespace Tekla.Structures.Catalogs
         public string MaterialName { get; internal set; }
     }
 
-    public class MaterialItemEnumerator
+    public class MaterialItemEnumerator : Tekla.Structures.Model.ListEnumerator<MaterialItem>
     {
-        private readonly IEnumerator<MaterialItem> items;
-
-        internal MaterialItemEnumerator(IEnumerable<MaterialItem> items)
+        internal MaterialItemEnumerator(IEnumerable<MaterialItem> items) : base(items.ToList())
         {
-            this.items = items.GetEnumerator();
-        }
-
-        public MaterialItem Current => items.Current;
-
-        public bool MoveNext()
-        {
-            return items.MoveNext();
         }
     }
 
@@ -79,20 +69,10 @@ namespace Tekla.Structures.Catalogs
         public string ProfilePrefix { get; internal set; }
     }
 
-    public class ProfileItemEnumerator
+    public class ProfileItemEnumerator : Tekla.Structures.Model.ListEnumerator<ProfileItem>
     {
-        private readonly IEnumerator<ProfileItem> items;
-
-        internal ProfileItemEnumerator(IEnumerable<ProfileItem> items)
+        internal ProfileItemEnumerator(IEnumerable<ProfileItem> items) : base(items.ToList())
         {
-            this.items = items.GetEnumerator();
-        }
-
-        public ProfileItem Current => items.Current;
-
-        public bool MoveNext()
-        {
-            return items.MoveNext();
         }
     }
 }
