@@ -184,7 +184,7 @@ namespace Tekla.Structures.Geometry3d
         public static Matrix Rotate(double angle, Vector axis)
         {
             var u = axis.GetNormal();
-            double c = Math.Cos(angle), s = Math.Sin(angle), t = 1 - c;
+            double c = Math.Cos(angle), s = -Math.Sin(angle), t = 1 - c;
             return new Matrix
             {
                 M = new[]

@@ -82,6 +82,11 @@ public class PelnovelTests
         AssertPoint(10, 15, 20, pieces[0].Point2);
         AssertPoint(20, 15, 30, pieces[1].Point1);
         AssertPoint(30, 15, 40, pieces[1].Point2);
+
+        // Through the inner corner (10, 10), inside on both sides: one piece.
+        LineSegment grazing = Geo.CutLineByPolygon2D(new LineSegment(new Point(1.2, 12.3), new Point(23.2, 6.55)), u, true, false).Single();
+        AssertPoint(1.2, 12.3, 0, grazing.Point1);
+        AssertPoint(23.2, 6.55, 0, grazing.Point2);
     }
 
     [Fact]

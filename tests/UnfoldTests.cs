@@ -194,5 +194,28 @@ public class UnfoldTests
         List<ContourPoint> corners = plates.SelectMany(p => p.Contour.ContourPoints.Cast<ContourPoint>()).Where(c => c.Chamfer.Type == Chamfer.ChamferTypeEnum.CHAMFER_LINE).ToList();
         Assert.Equal("(6000,0,0) (5000,0,0) (6000,0,0)", Host.Text(corners));
         Assert.Equal(new[] { 20.0, 10, 20 }, corners.Select(c => c.Chamfer.X));
+        source.Contour.ContourPoints[2] = new ContourPoint(new Point(1000, 1000, 0), null);
+        source.Modify();
+        Assert.Equal(new[] { 10.0, 20 }, Host.Points(Host.Unfold(source).OfType<ContourPlate>().Single()).Cast<ContourPoint>().Take(2).Select(c => c.Chamfer.X));
+    }
+
+    // A plate's depth offset stays with its solid, and a neighbour under a FRONT plate is marked on the face it stands on.
+    [Fact]
+    public void Unfold_KeepsTheDepthOffsetAndMarksANeighbourUnderAFrontPlateOnItsBottomFace()
+    {
+        Model.OpenEmptyModel();
+        ContourPlate middle = Host.Plate("P", "PL10", new Point(0, 0, 0), new Point(1000, 0, 0), new Point(1000, 500, 0), new Point(0, 500, 0));
+        middle.Position.DepthOffset = 20;
+        middle.Modify();
+        Assert.Equal("(5000,0,20) (6000,0,20) (6000,500,20) (5000,500,20)", Host.Text(Host.Points(Host.Unfold(middle).OfType<ContourPlate>().Single())));
+
+        Model.OpenEmptyModel();
+        Host.Plate("RIB", "PL8", new Point(500, 100, 0), new Point(500, 400, 0), new Point(500, 400, -200), new Point(500, 100, -200));
+        ContourPlate front = Host.Plate("P", "PL10", new Point(0, 0, 0), new Point(1000, 0, 0), new Point(1000, 500, 0), new Point(0, 500, 0));
+        front.Position.Depth = Position.DepthEnum.FRONT;
+        front.Modify();
+        List<Beam> marks = Host.Unfold(front, "nbpNames", "RIB", "neiProfilesCreate", 1).OfType<Beam>().ToList();
+        Assert.Equal(2, marks.Count);
+        Assert.All(marks.SelectMany(b => new[] { b.StartPoint, b.EndPoint }), p => Assert.Equal(0, p.Z, 6));
     }
 }

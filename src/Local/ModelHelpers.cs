@@ -107,7 +107,7 @@ static class ModelHelpers
         }
         else if (cc.Position.Depth == Position.DepthEnum.MIDDLE)
         {
-            upVar = 0;
+            thick = 0;
 
         }
 

@@ -65,7 +65,7 @@ class PartCutter
                 {
                     foreach (Point facePoint in face)
                     {
-                        if (Compare.GE(facePoint.Z, 0.0))
+                        if (Compare.GE(facePoint.Z, (plateFaces[0][0].Z + plateFaces[1][0].Z) / 2))
                         {
                             abovePoints++;
                         }

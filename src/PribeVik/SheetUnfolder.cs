@@ -166,7 +166,7 @@ internal class SheetUnfolder
             node.plate.Position.DepthOffset = part.Position.DepthOffset;
             foreach (int i in node.Indices())
             {
-                bool fold = i == 0 || (i == node.first && node.first != 1) || (i == node.last && node.last != outline.Count - 1);
+                bool fold = (i == 0 && pieces.Count > 1) || (i == node.first && node.first != 1) || (i == node.last && node.last != outline.Count - 1);
                 node.plate.Contour.ContourPoints.Add(new ContourPoint(outline[i], fold ? new Chamfer() : chamfers[i]));
             }
             node.plate.Insert();

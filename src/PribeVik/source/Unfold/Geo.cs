@@ -172,7 +172,7 @@ namespace pelnovel
                 {
                     continue;
                 }
-                if (lastEnd == cuts[i - 1])
+                if (cuts[i - 1] - lastEnd < 1e-12)
                 {
                     pieces[pieces.Count - 1].Point2 = At(a, r, cuts[i]);
                 }

@@ -921,7 +921,7 @@ namespace pelnovel
 
             Vector direction = new Vector(point[1] - point[0]);
             direction.Z = 0;
-            Matrix mat = MatrixFactory.Rotate(-(direction.GetAngleBetween(new Vector(1, 0, 0)) * Constants.RAD_TO_DEG * Constants.DEG_TO_RAD), new Vector(0, 0, 1000));
+            Matrix mat = MatrixFactory.Rotate(-(Math.Atan2(direction.Y, direction.X) * Constants.RAD_TO_DEG * Constants.DEG_TO_RAD), new Vector(0, 0, 1000));
             Point dir = mat.Transform(new Point(0, 0, 0) + new Vector(0, 1000, 0));
             Point dir2 = mat.Transform(new Point(0, 0, 0) + new Vector(1000, 0, 0));
             Vector newPolygonDirVector = new Vector(dir - new Point(0, 0, 0));
@@ -1244,6 +1244,7 @@ namespace pelnovel
                 base.Reverse();
                 RebarHookData temp = StartHook;
                 Shape.Points.Reverse();
+                BendingRadiuses.Reverse();
                 StartHook = EndHook;
                 EndHook = temp;
             }
