@@ -63,29 +63,29 @@ public class DialogTests : IDisposable
     public void UserSetsFieldsPicksFromCatalogAndApplies()
     {
         form.Show();
-        ComboBox mode = Get<ComboBox>("modeSelector");
-        string[] fields = { "innerTextBox", "innerCheckBox", "outerComboBox", "outerCheckBox", "subComboBox", "subCheckBox" };
+        ComboBox mode = Get<ComboBox>("resultTypeComboBox");
+        string[] fields = { "distanceTextBox", "distanceCheckBox", "bigAttachmentComboBox", "bigAttachmentCheckBox", "createUnlistedComboBox", "createUnlistedCheckBox" };
         mode.SelectedIndex = 2;
-        Assert.Equal(new[] { true, true }, Enabled("innerTextBox", "innerCheckBox"));
+        Assert.Equal(new[] { true, true }, Enabled("distanceTextBox", "distanceCheckBox"));
         mode.SelectedIndex = 1;
         Assert.Equal(new[] { false, false, true, true, true, true }, Enabled(fields));
         mode.SelectedIndex = 0;
         Assert.DoesNotContain(true, Enabled(fields));
         mode.SelectedIndex = 2;
-        Get<ComboBox>("subComboBox").SelectedIndex = 1;
-        Assert.Equal(new[] { true, true }, Enabled("labelTextBox", "markTextBox"));
-        Get<ComboBox>("subComboBox").SelectedIndex = 0;
-        Assert.Equal(new[] { false, false, true }, Enabled("labelTextBox", "markTextBox", "subComboBox"));
-        Get<ComboBox>("subComboBox").SelectedIndex = 1;
-        Get<ComboBox>("secondModeComboBox").SelectedIndex = 1;
-        Assert.Equal(new[] { true, true }, Enabled("extraComboBox", "extraCheckBox"));
+        Get<ComboBox>("createUnlistedComboBox").SelectedIndex = 1;
+        Assert.Equal(new[] { true, true }, Enabled("unlistedProfileTextBox", "unlistedMaterialTextBox"));
+        Get<ComboBox>("createUnlistedComboBox").SelectedIndex = 0;
+        Assert.Equal(new[] { false, false, true }, Enabled("unlistedProfileTextBox", "unlistedMaterialTextBox", "createUnlistedComboBox"));
+        Get<ComboBox>("createUnlistedComboBox").SelectedIndex = 1;
+        Get<ComboBox>("createLevelComboBox").SelectedIndex = 1;
+        Assert.Equal(new[] { true, true }, Enabled("levelAttachmentComboBox", "levelAttachmentCheckBox"));
 
-        Assert.Equal(new[] { "S235JR", "S275JR", "S355J2" }, Pick("markTextBox", "S355J2", true));
-        Assert.Equal("S355J2", Get<TextBox>("markTextBox").Text);
-        Pick("markTextBox", "S235JR", false);
-        Assert.Equal("S355J2", Get<TextBox>("markTextBox").Text);
-        Assert.Contains("PL10*200", Pick("labelTextBox", "PL10*200", true));
-        Get<TextBox>("innerTextBox").Text = "25";
+        Assert.Equal(new[] { "S235JR", "S275JR", "S355J2" }, Pick("unlistedMaterialTextBox", "S355J2", true));
+        Assert.Equal("S355J2", Get<TextBox>("unlistedMaterialTextBox").Text);
+        Pick("unlistedMaterialTextBox", "S235JR", false);
+        Assert.Equal("S355J2", Get<TextBox>("unlistedMaterialTextBox").Text);
+        Assert.Contains("PL10*200", Pick("unlistedProfileTextBox", "PL10*200", true));
+        Get<TextBox>("distanceTextBox").Text = "25";
         Get<Button>("okButton").PerformClick();
 
         Assert.True(form.IsDisposed);
@@ -100,19 +100,19 @@ public class DialogTests : IDisposable
     [Fact]
     public void UncheckedSwitchLeavesItsAttributeUnapplied()
     {
-        Get<ComboBox>("modeSelector").SelectedIndex = 2;
-        Get<TextBox>("innerTextBox").Text = "40";
-        Get<ComboBox>("extraComboBox").SelectedIndex = 2;
-        Get<CheckBox>("innerCheckBox").Checked = false;
-        Get<CheckBox>("extraCheckBox").Checked = false;
+        Get<ComboBox>("resultTypeComboBox").SelectedIndex = 2;
+        Get<TextBox>("distanceTextBox").Text = "40";
+        Get<ComboBox>("levelAttachmentComboBox").SelectedIndex = 2;
+        Get<CheckBox>("distanceCheckBox").Checked = false;
+        Get<CheckBox>("levelAttachmentCheckBox").Checked = false;
         form.Apply();
         Assert.False(PluginHost.AppliedValues.ContainsKey("distanceOne"));
         UnfoldParameters applied = Applied();
         Assert.Equal(0, applied.Distance);
         Assert.Equal(UnfoldParameters.AttachType.None, applied.LevelAttachment);
 
-        Get<CheckBox>("innerCheckBox").Checked = true;
-        Get<CheckBox>("extraCheckBox").Checked = true;
+        Get<CheckBox>("distanceCheckBox").Checked = true;
+        Get<CheckBox>("levelAttachmentCheckBox").Checked = true;
         form.Apply();
         applied = Applied();
         Assert.Equal(40, applied.Distance);
@@ -122,17 +122,17 @@ public class DialogTests : IDisposable
     [Fact]
     public void ModeBackOnRestoresSeamFieldsByTheSeamChoice()
     {
-        ComboBox mode = Get<ComboBox>("modeSelector");
-        ComboBox seam = Get<ComboBox>("subComboBox");
+        ComboBox mode = Get<ComboBox>("resultTypeComboBox");
+        ComboBox seam = Get<ComboBox>("createUnlistedComboBox");
         mode.SelectedIndex = 1;
         seam.SelectedIndex = 1;
         mode.SelectedIndex = 0;
-        Assert.DoesNotContain(true, Enabled("subComboBox", "subCheckBox", "labelTextBox", "markTextBox"));
+        Assert.DoesNotContain(true, Enabled("createUnlistedComboBox", "createUnlistedCheckBox", "unlistedProfileTextBox", "unlistedMaterialTextBox"));
         mode.SelectedIndex = 1;
-        Assert.Equal(new[] { true, true, true, true }, Enabled("subComboBox", "subCheckBox", "labelTextBox", "markTextBox"));
+        Assert.Equal(new[] { true, true, true, true }, Enabled("createUnlistedComboBox", "createUnlistedCheckBox", "unlistedProfileTextBox", "unlistedMaterialTextBox"));
         seam.SelectedIndex = 0;
         mode.SelectedIndex = 0;
         mode.SelectedIndex = 2;
-        Assert.Equal(new[] { true, true, false, false }, Enabled("subComboBox", "subCheckBox", "labelTextBox", "markTextBox"));
+        Assert.Equal(new[] { true, true, false, false }, Enabled("createUnlistedComboBox", "createUnlistedCheckBox", "unlistedProfileTextBox", "unlistedMaterialTextBox"));
     }
 }

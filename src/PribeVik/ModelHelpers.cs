@@ -28,28 +28,25 @@ static class ModelHelpers
     public static Part ClonePart(Part source, Model model)
     {
 
-        Identifier identifierArgument;
-
-        Part part2 = null;
+        Part clone = null;
 
         if (source is Beam)
         {
 
-            part2 = new Beam();
+            clone = new Beam();
 
         }
         else
         {
-            part2 = new ContourPlate();
+            clone = new ContourPlate();
         }
-        identifierArgument = model.GetIdentifierByGUID(source.Identifier.GUID.ToString());
-        part2.Identifier = identifierArgument;
-        part2.Select();
-        part2.Class = (DataLookup.GetValue(47083));
-        part2.Insert();
-        part2.Select();
+        clone.Identifier = model.GetIdentifierByGUID(source.Identifier.GUID.ToString());
+        clone.Select();
+        clone.Class = DataLookup.GetValue(47083);
+        clone.Insert();
+        clone.Select();
 
-        return part2;
+        return clone;
     }
 
 
@@ -57,55 +54,51 @@ static class ModelHelpers
     public static ContourPlate NormalizePlateDepth(ContourPlate plate)
     {
 
-        Guid guid = plate.Identifier.GUID;
-
-        string stringAssembly;
-
-        stringAssembly = guid.ToString();
+        string plateGuid = plate.Identifier.GUID.ToString();
 
         Model model = new Model();
 
-        var ter = pelnovel.Intersect.GetPartFacesPoints(plate,Solid.SolidCreationTypeEnum.FITTED);
+        var facesBefore = pelnovel.Intersect.GetPartFacesPoints(plate,Solid.SolidCreationTypeEnum.FITTED);
 
         plate.Insert();
 
         
-        ContourPlate cc = new ContourPlate();
+        ContourPlate normalized = new ContourPlate();
 
         Identifier identifier = model.GetIdentifierByGUID(plate.Identifier.GUID.ToString());
 
-        cc.Identifier = identifier;
+        normalized.Identifier = identifier;
 
-        cc.Select();
+        normalized.Select();
 
-        plate.Identifier = model.GetIdentifierByGUID(stringAssembly);
+        plate.Identifier = model.GetIdentifierByGUID(plateGuid);
 
         plate.Select();
 
         
         double thick = 0;
-        cc.GetReportProperty(DataLookup.GetValue(46990),ref thick);
+        normalized.GetReportProperty(DataLookup.GetValue(46990),ref thick);
         thick /= 2;
 
        
 
-        SetPlane set = new SetPlane(new Model());
+        SetPlane setPlane = new SetPlane(new Model());
 
-        set.Begin(cc.GetCoordinateSystem());
+        setPlane.Begin(normalized.GetCoordinateSystem());
 
-        cc.Select();
+        normalized.Select();
 
-        double depthPart = cc.Position.DepthOffset;
+        double depthPart = normalized.Position.DepthOffset;
 
         double upVar = 1;
 
-        if (cc.Position.Depth == Position.DepthEnum.BEHIND)
+        if (normalized.Position.Depth == Position.DepthEnum.BEHIND)
         {
 
             upVar = -1;
 
         }
-        else if (cc.Position.Depth == Position.DepthEnum.MIDDLE)
+        else if (normalized.Position.Depth == Position.DepthEnum.MIDDLE)
         {
             thick = 0;
 
@@ -116,41 +109,41 @@ static class ModelHelpers
         double move = (thick + depthPart) * upVar;
 
 
-        foreach(ContourPoint ot in cc.Contour.ContourPoints)
+        foreach(ContourPoint point in normalized.Contour.ContourPoints)
         {
-            ot.Z += move;
+            point.Z += move;
         }
 
 
-        cc.Position.Depth = Position.DepthEnum.MIDDLE;
-        cc.Position.DepthOffset = 0;
-        cc.Modify();
+        normalized.Position.Depth = Position.DepthEnum.MIDDLE;
+        normalized.Position.DepthOffset = 0;
+        normalized.Modify();
 
-        set.End();
-        cc.Select();
+        setPlane.End();
+        normalized.Select();
 
-        var TR = pelnovel.Intersect.GetPartFacesPoints(cc, Solid.SolidCreationTypeEnum.FITTED);
+        var facesAfter = pelnovel.Intersect.GetPartFacesPoints(normalized, Solid.SolidCreationTypeEnum.FITTED);
 
-        if(!FacesEqual(ter,TR))
+        if(!FacesEqual(facesBefore,facesAfter))
         {
-            set.Begin(cc.GetCoordinateSystem());
+            setPlane.Begin(normalized.GetCoordinateSystem());
 
-            cc.Select();
+            normalized.Select();
 
             double move1 = 2 * ((thick + depthPart) * -upVar);
 
 
-            foreach (ContourPoint ot in cc.Contour.ContourPoints)
+            foreach (ContourPoint point in normalized.Contour.ContourPoints)
             {
-                ot.Z += move1;
+                point.Z += move1;
             }
 
-            cc.Modify();
-            set.End();
+            normalized.Modify();
+            setPlane.End();
         }
         
-        cc.Select();
-        return cc;
+        normalized.Select();
+        return normalized;
     }
 
     /// <summary>
@@ -346,24 +339,24 @@ static class ModelHelpers
     {
 
 
-        List<List<IntPoint>> lt = new List<List<IntPoint>>();
+        List<List<IntPoint>> result = new List<List<IntPoint>>();
 
         foreach (ArrayList item in paths)
         {
 
-            List<IntPoint> pt = new List<IntPoint>();
+            List<IntPoint> path = new List<IntPoint>();
 
             foreach (Point item2 in item)
             {
 
-                pt.Add(item2.ToIntPoint());
+                path.Add(item2.ToIntPoint());
 
             }
 
-            lt.Add(pt);
+            result.Add(path);
         }
 
-        return lt;
+        return result;
 
     }
     
@@ -371,7 +364,7 @@ static class ModelHelpers
     public static Point[] GetBoundingBox(ContourPlate p)
     {
 
-        Point[] r = new Point[2] { new Point(), new Point() };
+        Point[] box = new Point[2] { new Point(), new Point() };
 
         double min_X = double.MaxValue;
         double min_Y = double.MaxValue;
@@ -417,39 +410,39 @@ static class ModelHelpers
 
         }
 
-        r[0] = new Point(min_X,min_Y,min_Z);
+        box[0] = new Point(min_X,min_Y,min_Z);
 
-        r[1] = new Point(max_X, max_Y, max_Z);
+        box[1] = new Point(max_X, max_Y, max_Z);
 
 
-        return r;
+        return box;
 
     }
 
-    public static void MergeClosePoints(List<IntPoint> lt , double tolerance)
+    public static void MergeClosePoints(List<IntPoint> points , double tolerance)
     {
 
         Point point1 ; Point point2; Point pointFinal;
 
-        for(int i = 0; i < lt.Count; i++)
+        for(int i = 0; i < points.Count; i++)
         {
 
-            int i_nextPoint = (i + 1) % lt.Count;
+            int i_nextPoint = (i + 1) % points.Count;
 
-            point1 = lt[i].ToPoint();
+            point1 = points[i].ToPoint();
 
-            point2 = lt[i_nextPoint].ToPoint();
+            point2 = points[i_nextPoint].ToPoint();
          
 
             if (Compare.LE(Geo.GetDistanceBeetveenTwoPoints3D(point1, point2), tolerance))
             {
                 pointFinal = Geo.GetCenterPoint3D(point1, point2);
 
-                lt.RemoveAt(i);
+                points.RemoveAt(i);
 
-                lt.Insert(i, pointFinal.ToIntPoint());
+                points.Insert(i, pointFinal.ToIntPoint());
 
-                lt.RemoveAt(i_nextPoint);
+                points.RemoveAt(i_nextPoint);
 
                 i--;
             }
@@ -458,45 +451,45 @@ static class ModelHelpers
 
         int oldListCount = 0;
 
-        while (oldListCount != lt.Count)
+        while (oldListCount != points.Count)
         {
 
            
-            oldListCount = lt.Count;
+            oldListCount = points.Count;
 
-            for (int i = 0; i < lt.Count; i++)
+            for (int i = 0; i < points.Count; i++)
             {
-                int i_indexNext = (i + 2) % lt.Count;
+                int i_indexNext = (i + 2) % points.Count;
 
-                point1 = lt[i].ToPoint();
+                point1 = points[i].ToPoint();
 
-                point2 = lt[i_indexNext].ToPoint();
+                point2 = points[i_indexNext].ToPoint();
 
                 if (Compare.LE(Geo.GetDistanceBeetveenTwoPoints3D(point1, point2), tolerance))
                 {
                     pointFinal = Geo.GetCenterPoint3D(point1, point2);
 
-                    lt.RemoveAt(i);
+                    points.RemoveAt(i);
 
-                    lt.Insert(i, pointFinal.ToIntPoint());
+                    points.Insert(i, pointFinal.ToIntPoint());
 
                     if (i_indexNext > i)
                     {
-                        lt.RemoveAt(i_indexNext);
-                        lt.RemoveAt(i_indexNext - 1);
+                        points.RemoveAt(i_indexNext);
+                        points.RemoveAt(i_indexNext - 1);
                     }
                     else if (i_indexNext == 0)
                     {
 
-                        lt.RemoveAt(i + 1);
+                        points.RemoveAt(i + 1);
 
-                        lt.RemoveAt(i_indexNext);
+                        points.RemoveAt(i_indexNext);
 
                     }
                     else
                     {
-                        lt.RemoveAt(i_indexNext);
-                        lt.RemoveAt(i_indexNext - 1);
+                        points.RemoveAt(i_indexNext);
+                        points.RemoveAt(i_indexNext - 1);
                     }
 
                     i--;
@@ -553,21 +546,17 @@ static class ModelHelpers
     public static bool UnionContours(ContourData mainPackage, ContourData finalPackage, out bool unito , bool ultimato, double gap)
     {
 
-        bool f = false;
+        bool merged = false;
 
         unito = false;
 
 
-        int cc3 = -1;
-        int cc4 = -1;
-
-
-        FindCloseVertices(mainPackage.ceq, finalPackage.ceq , out int cc , out int cc1 , out int cc2 , out cc3 , out cc4 , gap);
+        FindCloseVertices(mainPackage.Points, finalPackage.Points , out int matchCount , out int firstStart , out int firstEnd , out int secondStart , out int secondEnd , gap);
 
     
 
 
-            if (cc1 != cc2 && cc2 != -1  && cc3 != cc4 && cc4 != -1  && cc == 2)
+            if (firstStart != firstEnd && firstEnd != -1  && secondStart != secondEnd && secondEnd != -1  && matchCount == 2)
         {
 
 
@@ -577,56 +566,56 @@ static class ModelHelpers
 
          
 
-            if (cc1 > cc2)
+            if (firstStart > firstEnd)
             {
 
-                pelnovel.Compare.Swap(ref cc1,ref cc2);
+                pelnovel.Compare.Swap(ref firstStart,ref firstEnd);
 
             }
 
-            if (cc3 > cc4)
+            if (secondStart > secondEnd)
             {
-                pelnovel.Compare.Swap(ref cc3, ref cc4);
+                pelnovel.Compare.Swap(ref secondStart, ref secondEnd);
             }
 
 
-            List<IntPoint> latest = new List<IntPoint>();
-            latest.AddRange(mainPackage.ceq);
-            latest.RemoveRange(cc1 + 1, cc2 - cc1 - 1);
+            List<IntPoint> mainPoints = new List<IntPoint>();
+            mainPoints.AddRange(mainPackage.Points);
+            mainPoints.RemoveRange(firstStart + 1, firstEnd - firstStart - 1);
 
 
-            List<IntPoint> middle = new List<IntPoint>();
-            middle.AddRange(finalPackage.ceq);
-            middle.RemoveRange(cc3 + 1, cc4 - cc3 - 1);
+            List<IntPoint> finalPoints = new List<IntPoint>();
+            finalPoints.AddRange(finalPackage.Points);
+            finalPoints.RemoveRange(secondStart + 1, secondEnd - secondStart - 1);
 
 
-            cc2 -= mainPackage.ceq.Count - latest.Count;
-            cc4 -= finalPackage.ceq.Count - middle.Count;
+            firstEnd -= mainPackage.Points.Count - mainPoints.Count;
+            secondEnd -= finalPackage.Points.Count - finalPoints.Count;
 
 
-            for (int a = 0; a < latest.Count; a++)
+            for (int a = 0; a < mainPoints.Count; a++)
             {
-                int num3 = (a + 1) % latest.Count;
+                int next = (a + 1) % mainPoints.Count;
 
-                if (a != cc1 || num3 != cc2)
+                if (a != firstStart || next != firstEnd)
                 {
-                    if (a != cc2 || num3 != cc1)
+                    if (a != firstEnd || next != firstStart)
                     {
-                        list.Add(new LineSegment(latest[a].ToPoint(), latest[num3].ToPoint()));
+                        list.Add(new LineSegment(mainPoints[a].ToPoint(), mainPoints[next].ToPoint()));
                     }
                 }
             }
 
 
-            for (int a = 0; a < middle.Count; a++)
+            for (int a = 0; a < finalPoints.Count; a++)
             {
-                int num3 = (a + 1) % middle.Count;
+                int next = (a + 1) % finalPoints.Count;
 
-                if (a != cc3 || num3 != cc4)
+                if (a != secondStart || next != secondEnd)
                 {
-                    if (a != cc4 || num3 != cc3)
+                    if (a != secondEnd || next != secondStart)
                     {
-                        list.Add(new LineSegment(middle[a].ToPoint(), middle[num3].ToPoint()));
+                        list.Add(new LineSegment(finalPoints[a].ToPoint(), finalPoints[next].ToPoint()));
                     }
                 }
             }
@@ -661,15 +650,15 @@ static class ModelHelpers
                 if (ultimato || points.Count < 99)
                 {
 
-                    var list2 = ContourData.mt(points, mainPackage, finalPackage);
+                    var chamfers = ContourData.MergeChamfers(points, mainPackage, finalPackage);
 
-                    mainPackage.ceq.Clear();
-                    mainPackage.ceq.AddRange(points);
+                    mainPackage.Points.Clear();
+                    mainPackage.Points.AddRange(points);
 
-                    mainPackage.ceo.Clear();
-                    mainPackage.ceo.AddRange(list2);
+                    mainPackage.Chamfers.Clear();
+                    mainPackage.Chamfers.AddRange(chamfers);
 
-                    f = true;
+                    merged = true;
 
                 }
                 else
@@ -680,33 +669,33 @@ static class ModelHelpers
             }   //Match se become one
         }
 
-       if(!f && !unito)
+       if(!merged && !unito)
         {
 
 
             PolygonOperation po = new PolygonOperation();
 
-            Polygon tr = new Polygon();
+            Polygon mainPolygon = new Polygon();
 
-            Polygon tg = new Polygon();
+            Polygon finalPolygon = new Polygon();
 
-            foreach (var vertex in mainPackage.ceq)
+            foreach (var vertex in mainPackage.Points)
             {
 
-                tr.Points.Add(vertex.ToPoint());
+                mainPolygon.Points.Add(vertex.ToPoint());
 
             }
 
-            foreach (var vertex in finalPackage.ceq)
+            foreach (var vertex in finalPackage.Points)
             {
 
-                tg.Points.Add(vertex.ToPoint());
+                finalPolygon.Points.Add(vertex.ToPoint());
 
             }
 
             List<PolygonOperation.PolygonWithHoles> resPO = null;
 
-            resPO = po.PolygonOperations(tr,tg , PolygonOperation.PolygonOperationsEnum.UNION);
+            resPO = po.PolygonOperations(mainPolygon,finalPolygon , PolygonOperation.PolygonOperationsEnum.UNION);
 
             if(resPO.Count == 1)
             {
@@ -732,15 +721,15 @@ static class ModelHelpers
 
             }
 
-            var list2 = ContourData.mt(points, mainPackage, finalPackage);
+            var chamfers = ContourData.MergeChamfers(points, mainPackage, finalPackage);
 
-            mainPackage.ceq.Clear();
-            mainPackage.ceq.AddRange(points);
+            mainPackage.Points.Clear();
+            mainPackage.Points.AddRange(points);
 
-            mainPackage.ceo.Clear();
-            mainPackage.ceo.AddRange(list2);
+            mainPackage.Chamfers.Clear();
+            mainPackage.Chamfers.AddRange(chamfers);
 
-            f = true;
+            merged = true;
 
             }
             else
@@ -748,11 +737,11 @@ static class ModelHelpers
 
                 List<List<IntPoint>> result1 = new List<List<IntPoint>>();
 
-                var lstX = new Clipper();
+                var clipper = new Clipper();
 
-                lstX.AddPath(finalPackage.ceq, PolyType.ptClip, true);
-                lstX.AddPath(mainPackage.ceq, PolyType.ptSubject, true);
-                lstX.Execute(ClipType.ctUnion, result1);
+                clipper.AddPath(finalPackage.Points, PolyType.ptClip, true);
+                clipper.AddPath(mainPackage.Points, PolyType.ptSubject, true);
+                clipper.Execute(ClipType.ctUnion, result1);
 
                 if (result1.Count == 1)
                 {
@@ -766,15 +755,15 @@ static class ModelHelpers
 
                     }
 
-                    var lis = ContourData.mt(result1[0], mainPackage, finalPackage);
+                    var chamfers = ContourData.MergeChamfers(result1[0], mainPackage, finalPackage);
 
-                    mainPackage.ceq.Clear();
-                    mainPackage.ceq.AddRange(result1[0]);
+                    mainPackage.Points.Clear();
+                    mainPackage.Points.AddRange(result1[0]);
 
-                    mainPackage.ceo.Clear();
-                    mainPackage.ceo.AddRange(lis);
+                    mainPackage.Chamfers.Clear();
+                    mainPackage.Chamfers.AddRange(chamfers);
 
-                    f = true;
+                    merged = true;
 
 
                 }
@@ -783,7 +772,7 @@ static class ModelHelpers
 
         }
 
-        return f;
+        return merged;
 
 
     }
@@ -791,56 +780,56 @@ static class ModelHelpers
     public static bool UnionPaths(List<IntPoint> partOne, List<IntPoint> partTwo, double gapToAvoid)
     {
 
-        FindCloseVertices(partOne , partTwo , out int cc , out int cc1 , out int cc2 , out int cc3 , out int cc4 , gapToAvoid);
+        FindCloseVertices(partOne , partTwo , out int matchCount , out int firstStart , out int firstEnd , out int secondStart , out int secondEnd , gapToAvoid);
 
-        if (cc1 != cc2 && cc2 != -1 && cc3 != cc4 && cc4 != -1 && cc == 2)
+        if (firstStart != firstEnd && firstEnd != -1 && secondStart != secondEnd && secondEnd != -1 && matchCount == 2)
         {
             pelnovel.PolygonOperation.CreatePolygons createPolygons = new pelnovel.PolygonOperation.CreatePolygons();
 
             List<LineSegment> list = new List<LineSegment>();
 
-            if (cc1 > cc2)
+            if (firstStart > firstEnd)
             {
-                pelnovel.Compare.Swap(ref cc1, ref cc2);
+                pelnovel.Compare.Swap(ref firstStart, ref firstEnd);
             }
-            if (cc3 > cc4)
+            if (secondStart > secondEnd)
             {
-                pelnovel.Compare.Swap(ref cc3, ref cc4);
+                pelnovel.Compare.Swap(ref secondStart, ref secondEnd);
             }
 
 
-            List<IntPoint> list2 = new List<IntPoint>();
-            list2.AddRange(partOne);
-            list2.RemoveRange(cc1 + 1, cc2 - cc1 - 1);
+            List<IntPoint> firstPoints = new List<IntPoint>();
+            firstPoints.AddRange(partOne);
+            firstPoints.RemoveRange(firstStart + 1, firstEnd - firstStart - 1);
 
 
-            List<IntPoint> list3 = new List<IntPoint>();
-            list3.AddRange(partTwo);
-            list3.RemoveRange(cc3 + 1, cc4 - cc3 - 1);
+            List<IntPoint> secondPoints = new List<IntPoint>();
+            secondPoints.AddRange(partTwo);
+            secondPoints.RemoveRange(secondStart + 1, secondEnd - secondStart - 1);
 
-            cc2 -= partOne.Count - list2.Count;
-            cc4 -= partTwo.Count - list3.Count;
+            firstEnd -= partOne.Count - firstPoints.Count;
+            secondEnd -= partTwo.Count - secondPoints.Count;
 
-            for (int i = 0; i < list2.Count; i++)
+            for (int i = 0; i < firstPoints.Count; i++)
             {
-                int num = (i + 1) % list2.Count;
-                if (i != cc1 || num != cc2)
+                int next = (i + 1) % firstPoints.Count;
+                if (i != firstStart || next != firstEnd)
                 {
-                    if (i != cc2 || num != cc1)
+                    if (i != firstEnd || next != firstStart)
                     {
-                        list.Add(new LineSegment(list2[i].ToPoint(), list2[num].ToPoint()));
+                        list.Add(new LineSegment(firstPoints[i].ToPoint(), firstPoints[next].ToPoint()));
                     }
                 }
             }
 
-            for (int i = 0; i < list3.Count; i++)
+            for (int i = 0; i < secondPoints.Count; i++)
             {
-                int num = (i + 1) % list3.Count;
-                if (i != cc3 || num != cc4)
+                int next = (i + 1) % secondPoints.Count;
+                if (i != secondStart || next != secondEnd)
                 {
-                    if (i != cc4 || num != cc3)
+                    if (i != secondEnd || next != secondStart)
                     {
-                        list.Add(new LineSegment(list3[i].ToPoint(), list3[num].ToPoint()));
+                        list.Add(new LineSegment(secondPoints[i].ToPoint(), secondPoints[next].ToPoint()));
                     }
                 }
             }
@@ -884,11 +873,9 @@ static class ModelHelpers
         {
             poly1.Points.Add(item2.ToPoint());
         }
-        Polygon setupResult;
         foreach (var item2 in partTwo)
         {
-            setupResult = poly2;
-            setupResult.Points.Add(item2.ToPoint());
+            poly2.Points.Add(item2.ToPoint());
         }
 
         List<PolygonOperation.PolygonWithHoles> resPO = null;
@@ -916,11 +903,11 @@ static class ModelHelpers
             List<List<IntPoint>> resPolygons = new List<List<IntPoint>>();
 
 
-            var lstX = new ClipperLib.Clipper();
+            var clipper = new ClipperLib.Clipper();
 
-            lstX.AddPath(partTwo, ClipperLib.PolyType.ptClip, true);
-            lstX.AddPath(partOne, ClipperLib.PolyType.ptSubject, true);
-            lstX.Execute(ClipperLib.ClipType.ctUnion, resPolygons);
+            clipper.AddPath(partTwo, ClipperLib.PolyType.ptClip, true);
+            clipper.AddPath(partOne, ClipperLib.PolyType.ptSubject, true);
+            clipper.Execute(ClipperLib.ClipType.ctUnion, resPolygons);
 
             if (resPolygons.Count != 1)
             {
@@ -948,21 +935,21 @@ static class ModelHelpers
 
 
 
-    private static void FindCloseVertices(List<IntPoint> gp, List<IntPoint> lr, out int matchCount, out int firstStart, out int firstEnd, out int secondStart, out int secondEnd, double tolerance)
+    private static void FindCloseVertices(List<IntPoint> first, List<IntPoint> second, out int matchCount, out int firstStart, out int firstEnd, out int secondStart, out int secondEnd, double tolerance)
     {
         firstStart = -1;
         firstEnd = -1;
         secondStart = -1;
         secondEnd = -1;
 
-        int tmp = 0;
-        for (int k = 0; k < gp.Count; k++)
+        matchCount = 0;
+        for (int k = 0; k < first.Count; k++)
         {
-            for (int l = 0; l < lr.Count; l++)
+            for (int l = 0; l < second.Count; l++)
             {
-                IntPoint intPoint = gp[k];
+                IntPoint intPoint = first[k];
 
-                IntPoint intPoint2 = lr[l];
+                IntPoint intPoint2 = second[l];
 
                 Point point = intPoint.ToPoint();
                 Point point2 = intPoint2.ToPoint();
@@ -994,19 +981,17 @@ static class ModelHelpers
                     intPoint2.X = x;
                     intPoint2.Y = y;
 
-                    gp.RemoveAt(k);
-                    gp.Insert(k, intPoint);
-                    lr.RemoveAt(l);
-                    lr.Insert(l, intPoint2);
+                    first.RemoveAt(k);
+                    first.Insert(k, intPoint);
+                    second.RemoveAt(l);
+                    second.Insert(l, intPoint2);
 
-                    tmp++;
+                    matchCount++;
 
                     break;
                 }
             }
         }
-
-        matchCount = tmp;
 
     }
 
@@ -1014,16 +999,16 @@ static class ModelHelpers
     private static string FormatAngleText(double angle , UnfoldParameters parameters)
     {
 
-        string rt = string.Empty;
+        string text = string.Empty;
 
-        double unitDeg = (double)angle * Constants.RAD_TO_DEG;
+        double unitDeg = angle * Constants.RAD_TO_DEG;
 
         switch (parameters.TextAngleType)
         {
             case 0:
                 double result = Math.Floor(unitDeg);
                 double min = Math.Floor((unitDeg - result) * 60);
-                rt = parameters.TextAnglePrefix + result.ToString() + DataLookup.GetValue(46714) + min.ToString() + DataLookup.GetValue(46719) + parameters.TextAnglePostfix;
+                text = parameters.TextAnglePrefix + result.ToString() + DataLookup.GetValue(46714) + min.ToString() + DataLookup.GetValue(46719) + parameters.TextAnglePostfix;
                 break;
             default:
 
@@ -1034,64 +1019,64 @@ static class ModelHelpers
             if(parameters.TextAngleFormat == 0)
             {
 
-                double Ab = Math.Round(unitDeg, 0);
-                decimalString = Ab.ToString();
+                double rounded = Math.Round(unitDeg, 0);
+                decimalString = rounded.ToString();
 
             }
             else if( parameters.TextAngleFormat == 1)
             {
-                double Ab = Math.Round(unitDeg, 1);
-                decimalString = Ab.ToString();
+                double rounded = Math.Round(unitDeg, 1);
+                decimalString = rounded.ToString();
                 
             }
             else if (parameters.TextAngleFormat == 2)
             {
-                double Ab = Math.Round(unitDeg, 1);
-                decimalString = Ab.ToString(DataLookup.GetValue(46717));
+                double rounded = Math.Round(unitDeg, 1);
+                decimalString = rounded.ToString(DataLookup.GetValue(46717));
             }
             else if (parameters.TextAngleFormat == 3)
             {
-                double Ab = Math.Round(unitDeg, 2);
-                decimalString = Ab.ToString();
+                double rounded = Math.Round(unitDeg, 2);
+                decimalString = rounded.ToString();
             }
             else if (parameters.TextAngleFormat == 4)
             {
-                   double Ab = Math.Round(unitDeg, 2);
-                decimalString = Ab.ToString(DataLookup.GetValue(46689));
+                   double rounded = Math.Round(unitDeg, 2);
+                decimalString = rounded.ToString(DataLookup.GetValue(46689));
             }
             else if (parameters.TextAngleFormat == 5)
             {
-                double Ab = Math.Round(unitDeg, 3);
-                decimalString = Ab.ToString();
+                double rounded = Math.Round(unitDeg, 3);
+                decimalString = rounded.ToString();
             }
             else if (parameters.TextAngleFormat == 6)
             {
-                double Ab = Math.Round(unitDeg, 3);
-                decimalString = Ab.ToString(DataLookup.GetValue(46692));
+                double rounded = Math.Round(unitDeg, 3);
+                decimalString = rounded.ToString(DataLookup.GetValue(46692));
             }
 
-            rt = parameters.TextAnglePrefix + decimalString + parameters.TextAnglePostfix;
+            text = parameters.TextAnglePrefix + decimalString + parameters.TextAnglePostfix;
                 break;
         }
 
-        return rt;
+        return text;
     }
     #endregion
 
-    private static bool FacesEqual(List<List<Point>> x1, List<List<Point>> x2)
+    private static bool FacesEqual(List<List<Point>> faces1, List<List<Point>> faces2)
     {
 
         bool res = false;
 
-        if(x1.Count == x2.Count)
+        if(faces1.Count == faces2.Count)
         { 
 
         res = true;
 
-        for ( int y = 0; y < x1.Count; y++)
+        for ( int y = 0; y < faces1.Count; y++)
         {
 
-            if(x1[y].Count != x2[y].Count)
+            if(faces1[y].Count != faces2[y].Count)
             {
                 res = false;
                 break;
@@ -1099,10 +1084,10 @@ static class ModelHelpers
             else
             {
 
-                for(int z = 0;z < x1[y].Count; z++)
+                for(int z = 0;z < faces1[y].Count; z++)
                 {
 
-                    if(!pelnovel.Geo.CompareTwoPoints3D(x1[y][z],x2[y][z]))
+                    if(!pelnovel.Geo.CompareTwoPoints3D(faces1[y][z],faces2[y][z]))
                     {
                         res = false;
                         break;

@@ -50,12 +50,12 @@ class PartCutter
             }
             List<List<Point>> plateFaces = GetLargestFaces(plate);
 
-            SetPlane se = new SetPlane(parameters.Model);
-            se.Begin(workPart.GetCoordinateSystem());
+            SetPlane setPlane = new SetPlane(parameters.Model);
+            setPlane.Begin(workPart.GetCoordinateSystem());
             workPart.Select();
             List<List<Point>> partFaces = GetLargestFaces(workPart);
-            se.AddList(partFaces);
-            se.End();
+            setPlane.AddList(partFaces);
+            setPlane.End();
             workPart.Select();
             if (plateFaces.Count == 2 && partFaces.Count == 2)
             {
@@ -170,14 +170,14 @@ class PartCutter
 
                 switch (parameters.NeighbourProfilesMode)
                 {
-                    case var @case when @case == UnfoldParameters.NeighbourProfilesMode2.Separate:
+                    case UnfoldParameters.NeighbourProfilesMode2.Separate:
                         Beam pb = CreateProfileBeam(Lb2.Point1, Lb2.Point2, parameters.NeighbourProfile1);
                         switch (parameters.NeighbourAttachment)
                         {
-                            case var case1 when case1 == UnfoldParameters.AttachType.Weld:
+                            case UnfoldParameters.AttachType.Weld:
                                 ModelHelpers.CreateWeld(plate, pb, false, parameters, 0.0);
                                 break;
-                            case var case1 when case1 == UnfoldParameters.AttachType.Assembly:
+                            case UnfoldParameters.AttachType.Assembly:
                                 ModelHelpers.AddToAssembly(plate, pb);
                                 break;
                         }
@@ -185,16 +185,16 @@ class PartCutter
                         pb = CreateProfileBeam(Lc2.Point1, Lc2.Point2, parameters.NeighbourProfile1);
                         switch (parameters.NeighbourAttachment)
                         {
-                            case var case1 when case1 == UnfoldParameters.AttachType.Weld:
+                            case UnfoldParameters.AttachType.Weld:
                                 ModelHelpers.CreateWeld(plate, pb, false, parameters, 0.0);
                                 break;
-                            case var case1 when case1 == UnfoldParameters.AttachType.Assembly:
+                            case UnfoldParameters.AttachType.Assembly:
                                 ModelHelpers.AddToAssembly(plate, pb);
                                 break;
                         }
                         neighbourParts.Add(pb);
                         break;
-                    case var @case when @case == UnfoldParameters.NeighbourProfilesMode2.MatchPosition:
+                    case UnfoldParameters.NeighbourProfilesMode2.MatchPosition:
                         double a3 = Geo.GetDistanceBeetveenTwoPoints3D(Lb2.Point1, Lc2.Point1);
                         double a4 = Geo.GetDistanceBeetveenTwoPoints3D(Lb2.Point2, Lc2.Point2);
                         a3 = Math.Round(Math.Max(a3, a4), 0);
@@ -202,10 +202,10 @@ class PartCutter
                         Beam mb = CreateProfileBeam(Geo.GetCenterPoint3D(Lb2.Point1, Lc2.Point1), Geo.GetCenterPoint3D(Lb2.Point2, Lc2.Point2), parameters.NeighbourProfile2.ToString() + DataLookup.GetValue(47047) + a3.ToString());
                         switch (parameters.NeighbourAttachment)
                         {
-                            case var case1 when case1 == UnfoldParameters.AttachType.Weld:
+                            case UnfoldParameters.AttachType.Weld:
                                 ModelHelpers.CreateWeld(plate, mb, false, parameters, 0.0);
                                 break;
-                            case var case1 when case1 == UnfoldParameters.AttachType.Assembly:
+                            case UnfoldParameters.AttachType.Assembly:
                                 ModelHelpers.AddToAssembly(plate, mb);
                                 break;
                         }
@@ -223,18 +223,18 @@ class PartCutter
         }
     }
 
-    public void Insert2()
+    public void InsertWorkPart()
     {
         workPart.Class = DataLookup.GetValue(47083);
         workPart.Insert();
     }
 
-    public void Modify2()
+    public void ModifyWorkPart()
     {
         workPart.Modify();
     }
 
-    public void Select2()
+    public void SelectWorkPart()
     {
         workPart.Select();
     }
@@ -274,10 +274,10 @@ class PartCutter
 
             switch (parameters.NeighbourAttachment)
             {
-                case var case1 when case1 == UnfoldParameters.AttachType.Weld:
+                case UnfoldParameters.AttachType.Weld:
                     ModelHelpers.CreateWeld(attachPlate, p, false, parameters, 0.0);
                     break;
-                case var case1 when case1 == UnfoldParameters.AttachType.Assembly:
+                case UnfoldParameters.AttachType.Assembly:
                     ModelHelpers.AddToAssembly(attachPlate, p);
                     break;
             }
@@ -293,45 +293,45 @@ class PartCutter
 
     private List<List<Point>> GetLargestFaces(Part part)
     {
-        List<List<Point>> lp = Intersect.GetPartFacesPoints(part, Solid.SolidCreationTypeEnum.NORMAL);
-        List<double> l = new List<double>(lp.Count);
-        foreach (var ie in lp)
+        List<List<Point>> faces = Intersect.GetPartFacesPoints(part, Solid.SolidCreationTypeEnum.NORMAL);
+        List<double> areas = new List<double>(faces.Count);
+        foreach (var face in faces)
         {
-            Vector v1 = Geo.GetVectorLineSegment(ie[1], ie[0]);
-            Vector v2 = Geo.GetVectorLineSegment(ie[2], ie[0]);
+            Vector v1 = Geo.GetVectorLineSegment(face[1], face[0]);
+            Vector v2 = Geo.GetVectorLineSegment(face[2], face[0]);
             Vector v3 = v1.Cross(v2).Cross(v1).GetNormal();
-            SetPlane se = new SetPlane(parameters.Model);
-            se.AddPoints(ie.ToArray());
-            se.Begin(ie[0], v1, v3);
-            double d = PolygonOperation.SummaryPolygonArea2D(ie);
-            l.Insert(lp.IndexOf(ie), d);
-            se.End();
+            SetPlane setPlane = new SetPlane(parameters.Model);
+            setPlane.AddPoints(face.ToArray());
+            setPlane.Begin(face[0], v1, v3);
+            double area = PolygonOperation.SummaryPolygonArea2D(face);
+            areas.Insert(faces.IndexOf(face), area);
+            setPlane.End();
         }
         double l1 = double.MinValue; double l2 = double.MinValue;
         int i1 = -1; int i2 = -1;
-        for (int i = 0; i < l.Count; i++)
+        for (int i = 0; i < areas.Count; i++)
         {
-            if (Compare.GE(l[i], l1))
+            if (Compare.GE(areas[i], l1))
             {
                 l2 = l1;
-                l1 = l[i];
+                l1 = areas[i];
                 i2 = i1;
                 i1 = i;
             }
-            else if (Compare.GE(l[i], l2))
+            else if (Compare.GE(areas[i], l2))
             {
-                l2 = l[i];
+                l2 = areas[i];
                 i2 = i;
             }
         }
-        for (int i = lp.Count - 1; i >= 0; i--)
+        for (int i = faces.Count - 1; i >= 0; i--)
         {
             if (i != i1 && i != i2)
             {
-                lp.RemoveAt(i);
+                faces.RemoveAt(i);
             }
         }
-        return lp;
+        return faces;
     }
 
     private Beam CreateProfileBeam(Point startPoint, Point endPoint, string profile)

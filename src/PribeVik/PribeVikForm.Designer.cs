@@ -13,23 +13,21 @@ namespace PribeVik
 {
 	public partial class PribeVikForm : PluginFormBase
 	{
-		#region undocinode_Mediators
-		internal class MarkValueResolver
+		#region Pickers
+		internal class MaterialPicker
 		{
-			public MarkValueResolver(Form parentForm)
+			public MaterialPicker(Form parentForm)
 			{
 				this.parentForm = parentForm;
 			}
 
 			public String PickMaterial(String matName)
 			{
-				MaterialSelectionForm dialog = null;
-				List<MaterialItem> list = cachedMaterials;
-				if (list == null)
+				if (cachedMaterials == null)
 				{
 					LoadMaterials();
 				}
-				dialog = new MaterialSelectionForm(cachedMaterials, matName);
+				MaterialSelectionForm dialog = new MaterialSelectionForm(cachedMaterials, matName);
 				dialog.Icon = parentForm.Icon;
 				dialog.ShowDialog();
 				if (dialog.DialogResult != DialogResult.OK)
@@ -75,13 +73,11 @@ namespace PribeVik
 
 			public String PickProfile(String ProfName)
 			{
-				ProfileSelectionForm dialog = null;
-				List<LibraryProfileItem> list = libraryProfiles;
-				if (list == null || parametricProfiles == null)
+				if (libraryProfiles == null || parametricProfiles == null)
 				{
 					LoadProfiles();
 				}
-				dialog = new ProfileSelectionForm(libraryProfiles, parametricProfiles, ProfName);
+				ProfileSelectionForm dialog = new ProfileSelectionForm(libraryProfiles, parametricProfiles, ProfName);
 				dialog.Icon = parentForm.Icon;
 				dialog.ShowDialog();
 				if (dialog.DialogResult != DialogResult.OK)
@@ -127,9 +123,9 @@ namespace PribeVik
 			public Form parentForm;
 		}
 
-		internal class LabelValueResolver
+		internal class SafeProfilePicker
 		{
-			public LabelValueResolver(Form parentForm)
+			public SafeProfilePicker(Form parentForm)
 			{
 				this.parentForm = parentForm;
 			}
@@ -137,8 +133,7 @@ namespace PribeVik
 			public String PickProfileSafely(String ProfName)
 			{
 				ProfileSelectionForm dialog = null;
-				List<LibraryProfileItem> list = libraryProfiles;
-				if (list == null || parametricProfiles == null)
+				if (libraryProfiles == null || parametricProfiles == null)
 				{
 					LoadProfilesSafely();
 				}
@@ -192,20 +187,20 @@ namespace PribeVik
 
 		private System.ComponentModel.IContainer components = null;
 		private StructuresExtender structuresExtender;
-		private ComboBox modeSelector;
-		private TextBox innerTextBox;
-		private CheckBox innerCheckBox;
-		private ComboBox outerComboBox;
-		private CheckBox outerCheckBox;
-		private GroupBox optionsGroup;
-		private ComboBox subComboBox;
-		private CheckBox subCheckBox;
-		private TextBox labelTextBox;
-		private TextBox markTextBox;
-		private ComboBox secondModeComboBox;
-		private ComboBox extraComboBox;
-		private CheckBox extraCheckBox;
-		private TextBox titleTextBox;
+		private ComboBox resultTypeComboBox;
+		private TextBox distanceTextBox;
+		private CheckBox distanceCheckBox;
+		private ComboBox bigAttachmentComboBox;
+		private CheckBox bigAttachmentCheckBox;
+		private GroupBox unlistedGroupBox;
+		private ComboBox createUnlistedComboBox;
+		private CheckBox createUnlistedCheckBox;
+		private TextBox unlistedProfileTextBox;
+		private TextBox unlistedMaterialTextBox;
+		private ComboBox createLevelComboBox;
+		private ComboBox levelAttachmentComboBox;
+		private CheckBox levelAttachmentCheckBox;
+		private TextBox levelMaterialTextBox;
 		private Button okButton;
 		private Button cancelButton;
 
@@ -214,46 +209,46 @@ namespace PribeVik
 			this.components = new System.ComponentModel.Container();
 			this.structuresExtender = new StructuresExtender();
 			this.SuspendLayout();
-			this.modeSelector = this.Bind(new ComboBox(), "typeResult", "Pieces", "Pieces and outline", "Outline only");
-			this.innerTextBox = this.Bind(new TextBox(), "distanceOne");
-			this.innerCheckBox = this.Bind(new CheckBox(), "distanceOne");
-			this.outerComboBox = this.Bind(new ComboBox(), "bigAttach", "None", "Weld");
-			this.outerCheckBox = this.Bind(new CheckBox(), "bigAttach");
-			this.subComboBox = this.Bind(new ComboBox(), "unliCreate", "No", "Yes");
-			this.subCheckBox = this.Bind(new CheckBox(), "unliCreate");
-			this.labelTextBox = this.Bind(new TextBox(), "unliProfile");
-			this.markTextBox = this.Bind(new TextBox(), "unliMaterial");
-			this.secondModeComboBox = this.Bind(new ComboBox(), "levCreate", "No", "Yes");
-			this.extraComboBox = this.Bind(new ComboBox(), "levAttach", "None", "Weld", "Assembly");
-			this.extraCheckBox = this.Bind(new CheckBox(), "levAttach");
-			this.titleTextBox = this.Bind(new TextBox(), "levMaterial");
-			this.optionsGroup = new GroupBox { Text = "Seam beams", Location = new Point(6, 90), Size = new Size(338, 112) };
+			this.resultTypeComboBox = this.Bind(new ComboBox(), "typeResult", "Pieces", "Pieces and outline", "Outline only");
+			this.distanceTextBox = this.Bind(new TextBox(), "distanceOne");
+			this.distanceCheckBox = this.Bind(new CheckBox(), "distanceOne");
+			this.bigAttachmentComboBox = this.Bind(new ComboBox(), "bigAttach", "None", "Weld");
+			this.bigAttachmentCheckBox = this.Bind(new CheckBox(), "bigAttach");
+			this.createUnlistedComboBox = this.Bind(new ComboBox(), "unliCreate", "No", "Yes");
+			this.createUnlistedCheckBox = this.Bind(new CheckBox(), "unliCreate");
+			this.unlistedProfileTextBox = this.Bind(new TextBox(), "unliProfile");
+			this.unlistedMaterialTextBox = this.Bind(new TextBox(), "unliMaterial");
+			this.createLevelComboBox = this.Bind(new ComboBox(), "levCreate", "No", "Yes");
+			this.levelAttachmentComboBox = this.Bind(new ComboBox(), "levAttach", "None", "Weld", "Assembly");
+			this.levelAttachmentCheckBox = this.Bind(new CheckBox(), "levAttach");
+			this.levelMaterialTextBox = this.Bind(new TextBox(), "levMaterial");
+			this.unlistedGroupBox = new GroupBox { Text = "Seam beams", Location = new Point(6, 90), Size = new Size(338, 112) };
 			this.okButton = new Button { Text = "OK", Location = new Point(176, 300) };
 			this.cancelButton = new Button { Text = "Cancel", Location = new Point(262, 300) };
-			this.Row(this, 10, "Result", this.modeSelector, null);
-			this.Row(this, 38, "Distance", this.innerTextBox, this.innerCheckBox);
-			this.Row(this, 66, "Attachment", this.outerComboBox, this.outerCheckBox);
-			this.Row(this.optionsGroup, 20, "Create", this.subComboBox, this.subCheckBox);
-			this.Row(this.optionsGroup, 48, "Profile", this.labelTextBox, null);
-			this.Row(this.optionsGroup, 76, "Material", this.markTextBox, null);
-			this.Row(this, 210, "Level marks", this.secondModeComboBox, null);
-			this.Row(this, 238, "Level attachment", this.extraComboBox, this.extraCheckBox);
-			this.Row(this, 266, "Level material", this.titleTextBox, null);
-			this.Controls.AddRange(new Control[] { this.optionsGroup, this.okButton, this.cancelButton });
-			this.modeSelector.SelectedIndexChanged += this.ModeChanged;
-			this.subComboBox.SelectedIndexChanged += this.SubOptionChanged;
-			this.secondModeComboBox.SelectedIndexChanged += this.SecondModeChanged;
-			this.markTextBox.DoubleClick += this.MarkTextChanged;
-			this.labelTextBox.DoubleClick += this.LabelTextChanged;
-			this.titleTextBox.DoubleClick += this.TitleTextChanged;
+			this.Row(this, 10, "Result", this.resultTypeComboBox, null);
+			this.Row(this, 38, "Distance", this.distanceTextBox, this.distanceCheckBox);
+			this.Row(this, 66, "Attachment", this.bigAttachmentComboBox, this.bigAttachmentCheckBox);
+			this.Row(this.unlistedGroupBox, 20, "Create", this.createUnlistedComboBox, this.createUnlistedCheckBox);
+			this.Row(this.unlistedGroupBox, 48, "Profile", this.unlistedProfileTextBox, null);
+			this.Row(this.unlistedGroupBox, 76, "Material", this.unlistedMaterialTextBox, null);
+			this.Row(this, 210, "Level marks", this.createLevelComboBox, null);
+			this.Row(this, 238, "Level attachment", this.levelAttachmentComboBox, this.levelAttachmentCheckBox);
+			this.Row(this, 266, "Level material", this.levelMaterialTextBox, null);
+			this.Controls.AddRange(new Control[] { this.unlistedGroupBox, this.okButton, this.cancelButton });
+			this.resultTypeComboBox.SelectedIndexChanged += this.ResultTypeChanged;
+			this.createUnlistedComboBox.SelectedIndexChanged += this.CreateUnlistedChanged;
+			this.createLevelComboBox.SelectedIndexChanged += this.CreateLevelChanged;
+			this.unlistedMaterialTextBox.DoubleClick += this.PickUnlistedMaterial;
+			this.unlistedProfileTextBox.DoubleClick += this.PickUnlistedProfile;
+			this.levelMaterialTextBox.DoubleClick += this.PickLevelMaterial;
 			this.okButton.Click += (sender, e) => { this.Apply(); this.Close(); };
 			this.cancelButton.Click += (sender, e) => this.Close();
 			this.AcceptButton = this.okButton;
 			this.CancelButton = this.cancelButton;
 			this.ClientSize = new Size(350, 334);
 			this.Text = "PribeVik";
-			this.ModeChanged(this, EventArgs.Empty);
-			this.SecondModeChanged(this, EventArgs.Empty);
+			this.ResultTypeChanged(this, EventArgs.Empty);
+			this.CreateLevelChanged(this, EventArgs.Empty);
 			this.ResumeLayout(false);
 		}
 

@@ -16,51 +16,51 @@ namespace PribeVik
 			this.InitializeComponent();
 		}
 
-		private void ModeChanged(object a, EventArgs b)
+		private void ResultTypeChanged(object sender, EventArgs e)
 		{
-			bool c = this.modeSelector.SelectedIndex == 2;
-			this.innerTextBox.Enabled = c;
-			this.innerCheckBox.Enabled = c;
-			c |= this.modeSelector.SelectedIndex == 1;
-			this.outerComboBox.Enabled = (this.outerCheckBox.Enabled = c);
-			if (c)
+			bool enabled = this.resultTypeComboBox.SelectedIndex == 2;
+			this.distanceTextBox.Enabled = enabled;
+			this.distanceCheckBox.Enabled = enabled;
+			enabled |= this.resultTypeComboBox.SelectedIndex == 1;
+			this.bigAttachmentComboBox.Enabled = (this.bigAttachmentCheckBox.Enabled = enabled);
+			if (enabled)
 			{
-				this.subComboBox.Enabled = (this.subCheckBox.Enabled = c);
-				this.abb(this.optionsGroup.Controls, this.subComboBox.SelectedIndex == 1, new Control[] { this.subComboBox, this.subCheckBox });
+				this.createUnlistedComboBox.Enabled = (this.createUnlistedCheckBox.Enabled = enabled);
+				this.SetEnabled(this.unlistedGroupBox.Controls, this.createUnlistedComboBox.SelectedIndex == 1, new Control[] { this.createUnlistedComboBox, this.createUnlistedCheckBox });
 				return;
 			}
-			this.abb(this.optionsGroup.Controls, c, new Control[0]);
+			this.SetEnabled(this.unlistedGroupBox.Controls, enabled, new Control[0]);
 		}
 
-		private void SubOptionChanged(object a, EventArgs b)
+		private void CreateUnlistedChanged(object sender, EventArgs e)
 		{
-			this.abb(this.optionsGroup.Controls, this.subComboBox.SelectedIndex == 1, new Control[] { this.subComboBox, this.subCheckBox });
+			this.SetEnabled(this.unlistedGroupBox.Controls, this.createUnlistedComboBox.SelectedIndex == 1, new Control[] { this.createUnlistedComboBox, this.createUnlistedCheckBox });
 		}
 
-		private void MarkTextChanged(object a, EventArgs b)
+		private void PickUnlistedMaterial(object sender, EventArgs e)
 		{
-			string c = base.GetAttributeValue<string>(this.markTextBox);
-			c = new MarkValueResolver(this).PickMaterial(c);
-			base.SetAttributeValue(this.markTextBox, c);
+			string material = base.GetAttributeValue<string>(this.unlistedMaterialTextBox);
+			material = new MaterialPicker(this).PickMaterial(material);
+			base.SetAttributeValue(this.unlistedMaterialTextBox, material);
 		}
 
-		private void LabelTextChanged(object a, EventArgs b)
+		private void PickUnlistedProfile(object sender, EventArgs e)
 		{
-			string c = base.GetAttributeValue<string>(this.labelTextBox);
-			c = new LabelValueResolver(this).PickProfileSafely(c);
-			base.SetAttributeValue(this.labelTextBox, c);
+			string profile = base.GetAttributeValue<string>(this.unlistedProfileTextBox);
+			profile = new SafeProfilePicker(this).PickProfileSafely(profile);
+			base.SetAttributeValue(this.unlistedProfileTextBox, profile);
 		}
 
-		private void SecondModeChanged(object a, EventArgs b)
+		private void CreateLevelChanged(object sender, EventArgs e)
 		{
-			this.extraCheckBox.Enabled = this.extraComboBox.Enabled = (this.secondModeComboBox.SelectedIndex == 1);
+			this.levelAttachmentCheckBox.Enabled = this.levelAttachmentComboBox.Enabled = (this.createLevelComboBox.SelectedIndex == 1);
 		}
 
-		private void TitleTextChanged(object a, EventArgs b)
+		private void PickLevelMaterial(object sender, EventArgs e)
 		{
-			string c = base.GetAttributeValue<string>(this.titleTextBox);
-			c = new MarkValueResolver(this).PickMaterial(c);
-			base.SetAttributeValue(this.titleTextBox, c);
+			string material = base.GetAttributeValue<string>(this.levelMaterialTextBox);
+			material = new MaterialPicker(this).PickMaterial(material);
+			base.SetAttributeValue(this.levelMaterialTextBox, material);
 		}
 
 		protected override void Dispose(bool disposing)
@@ -72,7 +72,7 @@ namespace PribeVik
 			base.Dispose(disposing);
 		}
 
-		private void abb(Control.ControlCollection controls, bool enabled, Control[] except)
+		private void SetEnabled(Control.ControlCollection controls, bool enabled, Control[] except)
 		{
 			foreach (Control control in controls)
 			{

@@ -91,10 +91,9 @@ namespace PribeVik
 
 		private void UnfoldSelectedPart()
 		{
-			CoordinateSystem orLoadCoordinateSystem = parameters.SelectedObject.GetCoordinateSystem();
+			CoordinateSystem coordinateSystem = parameters.SelectedObject.GetCoordinateSystem();
 			try
 			{
-				CoordinateSystem crd = orLoadCoordinateSystem;
 				String value = string.Empty;
 				parameters.SelectedObject.GetReportProperty(DataLookup.GetValue(47062), ref value);
 				Type type = parameters.SelectedObject.GetType();
@@ -104,7 +103,7 @@ namespace PribeVik
 					CollectPartsWithHoles(out collectedparts_with_holes);
 					SheetUnfolder unf = new SheetUnfolder(parameters.SelectedObject as Part, parameters, collectedparts_with_holes, false);
 					pelnovel.SetPlane setPlane = new pelnovel.SetPlane(parameters.Model);
-					setPlane.Begin(crd);
+					setPlane.Begin(coordinateSystem);
 					unf.ReselectFeatures();
 					unf.BuildPlate();
 					setPlane.End();
@@ -117,7 +116,7 @@ namespace PribeVik
 					}
 					unf.ApplyParentPlate();
 					unf.ApplyPartMarkers();
-					if (parameters.ResultType != 0)
+					if (parameters.ResultType != UnfoldParameters.ResultType2.None)
 					{
 						pelnovel.SetPlane setPlane2 = new pelnovel.SetPlane(parameters.Model);
 						setPlane2.Begin(new Point(0.0, 0.0, parameters.Distance), new Vector(1.0, 0.0, 0.0), new Vector(0.0, 1.0, 0.0));

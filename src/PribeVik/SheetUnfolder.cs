@@ -283,12 +283,12 @@ internal class SheetUnfolder
             foreach (SheetUnfolder node in nodes.Where(n => points.Any(p => n.Touches(p))))
             {
                 PartCutter cutter = new PartCutter(neighbour, parameters);
-                cutter.Insert2();
+                cutter.InsertWorkPart();
                 setPlane.Begin(node.frame3D);
-                cutter.Select2();
+                cutter.SelectWorkPart();
                 setPlane.End();
                 setPlane.Begin(node.frameLayout);
-                cutter.Modify2();
+                cutter.ModifyWorkPart();
                 node.plate.Select();
                 cutter.Cut(node.plate);
                 setPlane.End();
@@ -329,8 +329,8 @@ internal class SheetUnfolder
         {
             node.plate.Select();
             ContourData data = new ContourData();
-            data.ceq.AddRange(node.plate.Contour.ContourPoints.Cast<Point>().Select(p => p.ToIntPoint()));
-            data.ceo.AddRange(node.Indices().Select(i => chamfers[i]));
+            data.Points.AddRange(node.plate.Contour.ContourPoints.Cast<Point>().Select(p => p.ToIntPoint()));
+            data.Chamfers.AddRange(node.Indices().Select(i => chamfers[i]));
             pending.Add(data);
         }
         ContourData merged = pending[0];
@@ -342,9 +342,9 @@ internal class SheetUnfolder
         }
 
         outlinePlate = new ContourPlate();
-        for (int i = 0; i < merged.ceq.Count; i++)
+        for (int i = 0; i < merged.Points.Count; i++)
         {
-            outlinePlate.Contour.ContourPoints.Add(new ContourPoint(merged.ceq[i].ToPoint(), merged.ceo[i]));
+            outlinePlate.Contour.ContourPoints.Add(new ContourPoint(merged.Points[i].ToPoint(), merged.Chamfers[i]));
         }
         SetFinalProperties(outlinePlate, true);
         outlinePlate.Insert();

@@ -145,18 +145,18 @@ internal class UnfoldParameters
 
         char[] charFilter = { ' ', ',', ';' };
 
-        string[] wrdf = pData.nbpNames.Split(charFilter, StringSplitOptions.RemoveEmptyEntries);
+        string[] names = pData.nbpNames.Split(charFilter, StringSplitOptions.RemoveEmptyEntries);
 
-        string[] wrdp = pData.nbpClasses.Split(charFilter, StringSplitOptions.RemoveEmptyEntries);
+        string[] classes = pData.nbpClasses.Split(charFilter, StringSplitOptions.RemoveEmptyEntries);
 
-        foreach (string i in wrdf)
+        foreach (string name in names)
         {
-            NeighbourFilter.AddName(i);
+            NeighbourFilter.AddName(name);
         }
 
-        foreach (string ii in wrdp)
+        foreach (string className in classes)
         {
-            NeighbourFilter.AddClass(ii);
+            NeighbourFilter.AddClass(className);
         }
 
         NeighbourNegativeProfile = pData.neiNegProfile;
@@ -624,16 +624,16 @@ internal class UnfoldParameters
         if (Plugin.IsDefaultValue(PartPrefix)) PartPrefix = null;
         if (Plugin.IsDefaultValue(SecondaryPrefix)) SecondaryPrefix = null;
 
-        if (Plugin.IsDefaultValue(PartStartNumber.GetValueOrDefault(Convert.ToInt32(Constants.DEF))))
+        if (Plugin.IsDefaultValue(PartStartNumber.GetValueOrDefault(Constants.DEF)))
             PartStartNumber = null;
 
-        if (Plugin.IsDefaultValue(SecondaryStartNumber.GetValueOrDefault(Convert.ToInt32(Constants.DEF))))
+        if (Plugin.IsDefaultValue(SecondaryStartNumber.GetValueOrDefault(Constants.DEF)))
             SecondaryStartNumber = null;
 
         if (Plugin.IsDefaultValue(PartMaterial)) PartMaterial = null;
         if (Plugin.IsDefaultValue(PartName)) PartName = null;
 
-        if (Plugin.IsDefaultValue(PartClass.GetValueOrDefault(Convert.ToInt32(Constants.DEF))) || PartClass < 1)
+        if (Plugin.IsDefaultValue(PartClass.GetValueOrDefault(Constants.DEF)) || PartClass < 1)
             PartClass = null;
 
         if (Plugin.IsDefaultValue(Distance)) Distance = 0;
@@ -751,27 +751,27 @@ internal class UnfoldParameters
 
         private List<string> names;
 
-        public NameFilter(string a, double b)
+        public NameFilter(string filterText, double distance)
         {
             this.names = new List<string>();
             this.classes = new List<string>();
 
-            if (a == string.Empty)
+            if (filterText == string.Empty)
             {
                 FilterText = DataLookup.GetValue(38653);
             }
             else
             {
-                FilterText = a;
+                FilterText = filterText;
             }
 
-            if (Compare.LT(b, 0))
+            if (Compare.LT(distance, 0))
             {
                 Distance = 0;
             }
             else
             {
-                Distance = b;
+                Distance = distance;
             }
         }
 
@@ -779,34 +779,34 @@ internal class UnfoldParameters
 
         public double Distance { get; private set; }
 
-        public void AddClass(string a)
+        public void AddClass(string className)
         {
-            if (!classes.Contains(a)){
-                this.classes.Add(a);
+            if (!classes.Contains(className)){
+                this.classes.Add(className);
             }
         }
 
-        public void AddName(string a)
+        public void AddName(string name)
         {
-            if (!names.Contains(a)) {
-                this.names.Add(a);
+            if (!names.Contains(name)) {
+                this.names.Add(name);
             }
         }
 
-        public bool Matches(Part a)
+        public bool Matches(Part part)
         {
-            bool b = names.Contains(a.Name) && classes.Contains(a.Class);
+            bool matches = names.Contains(part.Name) && classes.Contains(part.Class);
 
             if (names.Count == 0)
             {
-                b |= classes.Contains(a.Class);
+                matches |= classes.Contains(part.Class);
             }
             else if (classes.Count == 0)
             {
-                b |= names.Contains(a.Name);
+                matches |= names.Contains(part.Name);
             }
 
-            return b;
+            return matches;
         }
     }
 

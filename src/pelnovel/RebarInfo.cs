@@ -563,7 +563,7 @@ namespace pelnovel
                         }
                         else
                         {
-                            angle = (Geo.GetAngle3D(centerPoint, b1, b2) * (180 / Math.PI));
+                            angle = (Geo.GetAngle3D(centerPoint, b1, b2) * Constants.RAD_TO_DEG);
                         }
 
                         if (Compare.LT(b2.Z, b1.Z))
@@ -1068,7 +1068,7 @@ namespace pelnovel
                 if (Compare.GE(heightBefore, 360))
                 {
                     var missingPoint = new Point(radius, fullGeometry.Diameter, 0);
-                    angleAfter = Geo.GetAngle3D(centerPoint, zeroPoint, missingPoint) * (180 / Math.PI);
+                    angleAfter = Geo.GetAngle3D(centerPoint, zeroPoint, missingPoint) * Constants.RAD_TO_DEG;
                 }
             }
             else
@@ -1077,7 +1077,7 @@ namespace pelnovel
                 double wholes = Geo.GetDistanceBeetveenTwoPoints3D(missingPointLineSegment.Point1, missingPointLineSegment.Point2) / spacings;
                 length = baseLength * wholes;
                 double angleLength = spacings / radius;
-                angleAfter = Math.Asin(angleLength) * (180 / Math.PI);
+                angleAfter = Math.Asin(angleLength) * Constants.RAD_TO_DEG;
                 if (Double.IsNaN(angleAfter))
                 {
                     angleAfter = 90;
