@@ -27,7 +27,7 @@ namespace PribeVik
 				{
 					LoadMaterials();
 				}
-				MaterialSelectionForm dialog = new MaterialSelectionForm(cachedMaterials, matName);
+				using MaterialSelectionForm dialog = new MaterialSelectionForm(cachedMaterials, matName);
 				dialog.Icon = parentForm.Icon;
 				dialog.ShowDialog();
 				if (dialog.DialogResult != DialogResult.OK)
@@ -77,7 +77,7 @@ namespace PribeVik
 				{
 					LoadProfiles();
 				}
-				ProfileSelectionForm dialog = new ProfileSelectionForm(libraryProfiles, parametricProfiles, ProfName);
+				using ProfileSelectionForm dialog = new ProfileSelectionForm(libraryProfiles, parametricProfiles, ProfName);
 				dialog.Icon = parentForm.Icon;
 				dialog.ShowDialog();
 				if (dialog.DialogResult != DialogResult.OK)
@@ -146,11 +146,14 @@ namespace PribeVik
 				catch
 				{
 				}
-				if (dialog.DialogResult != DialogResult.OK)
+				using (dialog)
 				{
-					return ProfName;
+					if (dialog.DialogResult != DialogResult.OK)
+					{
+						return ProfName;
+					}
+					return dialog.SelectedProfile;
 				}
-				return dialog.SelectedProfile;
 			}
 
 			private void LoadProfilesSafely()

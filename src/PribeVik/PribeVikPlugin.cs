@@ -85,6 +85,7 @@ namespace PribeVik
 			catch (Exception ex)
 			{
 				ex.ToString();
+				return false;
 			}
 			return true;
 		}
@@ -104,9 +105,15 @@ namespace PribeVik
 					SheetUnfolder unf = new SheetUnfolder(parameters.SelectedObject as Part, parameters, collectedparts_with_holes, false);
 					pelnovel.SetPlane setPlane = new pelnovel.SetPlane(parameters.Model);
 					setPlane.Begin(coordinateSystem);
-					unf.ReselectFeatures();
-					unf.BuildPlate();
-					setPlane.End();
+					try
+					{
+						unf.ReselectFeatures();
+						unf.BuildPlate();
+					}
+					finally
+					{
+						setPlane.End();
+					}
 					unf.ResetPlate(true);
 					unf.AlignToCoordinateSystem();
 					unf.RecalculateAndReset();
@@ -120,8 +127,14 @@ namespace PribeVik
 					{
 						pelnovel.SetPlane setPlane2 = new pelnovel.SetPlane(parameters.Model);
 						setPlane2.Begin(new Point(0.0, 0.0, parameters.Distance), new Vector(1.0, 0.0, 0.0), new Vector(0.0, 1.0, 0.0));
-						unf.ShiftSeamBeams();
-						setPlane2.End();
+						try
+						{
+							unf.ShiftSeamBeams();
+						}
+						finally
+						{
+							setPlane2.End();
+						}
 						unf.CollectOutlines(true);
 					}
 					if (parameters.CreateLevel)
@@ -143,6 +156,7 @@ namespace PribeVik
 			}
 			catch
 			{
+				throw;
 			}
 		}
 

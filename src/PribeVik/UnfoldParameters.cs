@@ -54,7 +54,7 @@ internal class UnfoldParameters
             UnfoldOrder = UnfoldOrderMode.Second;
         }
 
-        if (Tolerance < 0)
+        if (Tolerance <= 0)
         {
             Tolerance = Constants.CS_EPSILON;
         }
